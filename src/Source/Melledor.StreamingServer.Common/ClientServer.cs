@@ -1,0 +1,100 @@
+using System;
+using System.Xml;
+
+namespace Melledor.StreamingServer.Common
+{
+    public class ClientServer : MobileApplicationConfigHelperBase
+    {
+        public string Host { get; set; }
+        public string Username { get; set; }
+        public int Port { get; set; }
+        public int Encryption { get; set; }
+
+        public ClientServer()
+        {
+            Host = "";
+            Username = "";
+            Port = 0;
+            Encryption = 0;
+        }
+
+        public ClientServer(string input)
+        {
+            LoadFromXmlString(input);
+        }
+
+        public void LoadFromXmlString(string input)
+        {
+            try
+            {
+                int tempInt = 0;
+                _xmlDoc = new XmlDocument();
+                _xmlDoc.LoadXml("<tempRoot/>");
+                _xmlDoc.DocumentElement.InnerXml = input;
+                XmlElement node = FindNode("host");
+                if (node != null)
+                {
+                    Host = node.InnerXml;
+                }
+                node = FindNode("username");
+                if (node != null)
+                {
+                    Username = node.InnerXml;
+                }
+                node = FindNode("port");
+                if (node != null && int.TryParse(node.InnerXml, out tempInt))
+                {
+                    Port = tempInt;
+                }
+                node = FindNode("encryption");
+                if (node != null && int.TryParse(node.InnerXml, out tempInt))
+                {
+                    Encryption = tempInt;
+                }
+                _xmlDoc = null;
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public string ExportAsXmlString()
+        {
+            try
+            {
+                _xmlDoc = new XmlDocument();
+                _xmlDoc.LoadXml("<tempRoot/>");
+                XmlElement node = FindNodeOrCreate("host");
+                if (node != null)
+                {
+                    node.InnerXml = Host;
+                }
+                node = FindNodeOrCreate("username");
+                if (node != null)
+                {
+                    node.InnerXml = Username;
+                }
+                node = FindNodeOrCreate("port");
+                if (node != null)
+                {
+                    node.InnerXml = Port.ToString();
+                }
+                node = FindNodeOrCreate("encryption");
+                if (node != null)
+                {
+                    node.InnerXml = Encryption.ToString();
+                }
+                return _xmlDoc.DocumentElement.InnerXml;
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+
+        public override string ToString()
+        {
+            return Host;
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace Melledor.StreamingServer.Common
+{
+    public class EncoderServers
+    {
+        public List<EncoderServer> ServerList = new List<EncoderServer>();
+
+        public EncoderServers()
+        {
+            ServerList = new List<EncoderServer>();
+        }
+
+        public EncoderServers(string input)
+        {
+            LoadFromXmlString(input);
+        }
+
+        public void LoadFromXmlString(string input)
+        {
+            try
+            {
+                XmlDocument xmlDoc = new XmlDocument();
+                xmlDoc.LoadXml("<tempRoot/>");
+                xmlDoc.DocumentElement.InnerXml = input;
+                ServerList = new List<EncoderServer>();
+                foreach (XmlNode n in xmlDoc.DocumentElement.ChildNodes)
+                {
+                    XmlElement e = n as XmlElement;
+                    if (e != null && e.Name == "server")
+                    {
+                        EncoderServer s = new EncoderServer(e.InnerXml);
+                        ServerList.Add(s);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public string ExportAsXmlString()
+        {
+            try
+            {
+                XmlDocument xmlDoc = new XmlDocument();
+                xmlDoc.LoadXml("<tempRoot/>");
+                foreach (EncoderServer i in ServerList)
+                {
+                    XmlElement node = xmlDoc.CreateElement("server");
+                    node.InnerXml = i.ExportAsXmlString();
+                    xmlDoc.DocumentElement.AppendChild(node);
+                }
+                return xmlDoc.DocumentElement.InnerXml;
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+    }
+}
