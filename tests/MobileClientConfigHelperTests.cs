@@ -9,7 +9,7 @@ namespace Melledor.StreamingServer.Common.Tests
             "<PauseButton>True</PauseButton><layout>3</layout><ptzLockDuration>9</ptzLockDuration>" +
             "<themecolour>1,2,3,4</themecolour><defaultServer>1</defaultServer>" +
             "<servers><server><host>video.example</host><username>alice</username><port>554</port><encryption>1</encryption></server>" +
-            "<server><host>backup.example</host><username>bob</username><port>8554</port><encryption>0</encryption></server></servers>" +
+            "<server><host>backup.example</host><username>bob &amp; \"co\"</username><port>8554</port><encryption>0</encryption></server></servers>" +
             "<ptzProtectionPermission>False</ptzProtectionPermission><showRecordButton>True</showRecordButton><vendorNote>keep me</vendorNote>";
 
         private static void AssertImported(MobileClientConfigHelper helper)
@@ -21,7 +21,7 @@ namespace Melledor.StreamingServer.Common.Tests
             Assert.Equal(1, helper.DefaultServer);
             Assert.Equal(2, helper.Servers.ServerList.Count);
             ClientServer server = helper.Servers.ServerList[1];
-            Assert.Equal(("backup.example", "bob", 8554, 0), (server.Host, server.Username, server.Port, server.Encryption));
+            Assert.Equal(("backup.example", "bob & \"co\"", 8554, 0), (server.Host, server.Username, server.Port, server.Encryption));
             Assert.Equal(1, helper.Servers.ServerList[0].Encryption);
             Assert.False(helper.PtzProtectionPermission);
             Assert.True(helper.ShowRecordButton);
@@ -49,7 +49,7 @@ namespace Melledor.StreamingServer.Common.Tests
             Assert.True(root.GetProperty("pauseButton").GetBoolean());
             Assert.Equal(9, root.GetProperty("ptzLockDuration").GetInt32());
             Assert.Equal("1,2,3,4", root.GetProperty("themecolour").GetString());
-            Assert.Equal("bob", root.GetProperty("servers")[1].GetProperty("username").GetString());
+            Assert.Equal("bob & \"co\"", root.GetProperty("servers")[1].GetProperty("username").GetString());
             Assert.Equal(554, root.GetProperty("servers")[0].GetProperty("port").GetInt32());
             Assert.False(root.GetProperty("ptzProtectionPermission").GetBoolean());
             Assert.True(root.GetProperty("recordButton").GetBoolean());

@@ -220,7 +220,7 @@ namespace Melledor.StreamingServer.Common
                         Archivemaxsize = 1000;
                 }
                 if (_defaultProfile != null)
-                    DefaultProfile = _defaultProfile.InnerXml;
+                    DefaultProfile = _defaultProfile.InnerText;
                 if (_AutoConnect != null)
                     AutoConnect = bool.Parse(_AutoConnect.InnerXml);
                 if (_DateTimeOverlay != null)
@@ -367,7 +367,7 @@ namespace Melledor.StreamingServer.Common
                     _archivemaxsize.InnerXml = Archivemaxsize.ToString();
                 }
                 if (_defaultProfile != null)
-                    _defaultProfile.InnerXml = DefaultProfile;
+                    _defaultProfile.InnerText = DefaultProfile;
                 if (_AutoConnect != null)
                     _AutoConnect.InnerXml = AutoConnect.ToString();
                 if (_DateTimeOverlay != null)
@@ -468,7 +468,7 @@ namespace Melledor.StreamingServer.Common
             s.AppendLine(line);
             line = string.Format("\"archivemaxsize\": {0},", config.Archivemaxsize.ToString().ToLower());
             s.AppendLine(line);
-            line = string.Format("\"defaultProfile\": \"{0}\",", config.DefaultProfile);
+            line = string.Format("\"defaultProfile\": \"{0}\",", EscapeJson(config.DefaultProfile));
             s.AppendLine(line);
             line = string.Format("\"autoConnect\": {0},", config.AutoConnect.ToString().ToLower());
             s.AppendLine(line);
@@ -507,9 +507,9 @@ namespace Melledor.StreamingServer.Common
                 s.AppendLine(line);
                 line = string.Format("\"frames\": {0},", profile.Frames.ToString());
                 s.AppendLine(line);
-                line = string.Format("\"name\": \"{0}\",", profile.Name);
+                line = string.Format("\"name\": \"{0}\",", EscapeJson(profile.Name));
                 s.AppendLine(line);
-                line = string.Format("\"resolution\": \"{0}\"", profile.Resolution);
+                line = string.Format("\"resolution\": \"{0}\"", EscapeJson(profile.Resolution));
                 s.AppendLine(line);
                 s.AppendLine("}");
             }
@@ -537,9 +537,9 @@ namespace Melledor.StreamingServer.Common
                     s.AppendLine(",");
                 EncoderServer server = config.Servers.ServerList[i];
                 s.AppendLine("{");
-                line = string.Format("\"host\": \"{0}\",", server.Host);
+                line = string.Format("\"host\": \"{0}\",", EscapeJson(server.Host));
                 s.AppendLine(line);
-                line = string.Format("\"streamid\": \"{0}\",", server.Streamid);
+                line = string.Format("\"streamid\": \"{0}\",", EscapeJson(server.Streamid));
                 s.AppendLine(line);
                 line = string.Format("\"port\": {0},", server.Port);
                 s.AppendLine(line);
@@ -555,7 +555,7 @@ namespace Melledor.StreamingServer.Common
                     s.AppendLine(",");
                 RTSPSource source = config.Rtspsources.Sources[i];
                 s.AppendLine("{");
-                line = string.Format("\"address\": \"{0}\",", source.Address);
+                line = string.Format("\"address\": \"{0}\",", EscapeJson(source.Address));
                 s.AppendLine(line);
                 line = string.Format("\"transport\": {0}", source.Transport);
                 s.AppendLine(line);

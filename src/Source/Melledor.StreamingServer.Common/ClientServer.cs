@@ -34,12 +34,12 @@ namespace Melledor.StreamingServer.Common
                 XmlElement node = FindNode("host");
                 if (node != null)
                 {
-                    Host = node.InnerXml;
+                    Host = node.InnerText;
                 }
                 node = FindNode("username");
                 if (node != null)
                 {
-                    Username = node.InnerXml;
+                    Username = node.InnerText;
                 }
                 node = FindNode("port");
                 if (node != null && int.TryParse(node.InnerXml, out tempInt))
@@ -67,12 +67,12 @@ namespace Melledor.StreamingServer.Common
                 XmlElement node = FindNodeOrCreate("host");
                 if (node != null)
                 {
-                    node.InnerXml = Host;
+                    node.InnerText = Host;
                 }
                 node = FindNodeOrCreate("username");
                 if (node != null)
                 {
-                    node.InnerXml = Username;
+                    node.InnerText = Username;
                 }
                 node = FindNodeOrCreate("port");
                 if (node != null)

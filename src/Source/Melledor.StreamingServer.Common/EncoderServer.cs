@@ -34,12 +34,12 @@ namespace Melledor.StreamingServer.Common
                 XmlElement node = FindNode("host");
                 if (node != null)
                 {
-                    Host = node.InnerXml;
+                    Host = node.InnerText;
                 }
                 node = FindNode("streamid");
                 if (node != null)
                 {
-                    Streamid = node.InnerXml;
+                    Streamid = node.InnerText;
                 }
                 node = FindNode("port");
                 if (node != null && int.TryParse(node.InnerXml, out tempInt))
@@ -67,12 +67,12 @@ namespace Melledor.StreamingServer.Common
                 XmlElement node = FindNodeOrCreate("host");
                 if (node != null)
                 {
-                    node.InnerXml = Host;
+                    node.InnerText = Host;
                 }
                 node = FindNodeOrCreate("streamid");
                 if (node != null)
                 {
-                    node.InnerXml = Streamid;
+                    node.InnerText = Streamid;
                 }
                 node = FindNodeOrCreate("port");
                 if (node != null)

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Xml;
 
 namespace Melledor.StreamingServer.Common
@@ -56,6 +57,21 @@ namespace Melledor.StreamingServer.Common
             {
                 return null;
             }
+        }
+
+        protected static string EscapeJson(string value)
+        {
+            StringBuilder sb = new StringBuilder();
+            foreach (char c in value ?? "")
+            {
+                if (c == '"' || c == '\\')
+                    sb.Append('\\').Append(c);
+                else if (c < ' ')
+                    sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else
+                    sb.Append(c);
+            }
+            return sb.ToString();
         }
     }
 }

@@ -297,9 +297,9 @@ namespace Melledor.StreamingServer.Common
                 }
                 ClientServer s = helper.Servers.ServerList[i];
                 sb.AppendLine("{");
-                temp = $"\"host\": \"{s.Host}\",";
+                temp = $"\"host\": \"{EscapeJson(s.Host)}\",";
                 sb.AppendLine(temp);
-                temp = $"\"username\": \"{s.Username}\",";
+                temp = $"\"username\": \"{EscapeJson(s.Username)}\",";
                 sb.AppendLine(temp);
                 temp = $"\"port\": {s.Port},";
                 sb.AppendLine(temp);

@@ -44,12 +44,12 @@ namespace Melledor.StreamingServer.Common
                 node = FindNode("resolution");
                 if (node != null)
                 {
-                    Resolution = node.InnerXml;
+                    Resolution = node.InnerText;
                 }
                 node = FindNode("name");
                 if (node != null)
                 {
-                    Name = node.InnerXml;
+                    Name = node.InnerText;
                 }
                 else
                 {
@@ -71,7 +71,7 @@ namespace Melledor.StreamingServer.Common
                 XmlElement node = FindNodeOrCreate("name");
                 if (node != null)
                 {
-                    node.InnerXml = Name.ToString();
+                    node.InnerText = Name;
                 }
                 node = FindNodeOrCreate("bitrate");
                 if (node != null)
@@ -86,7 +86,7 @@ namespace Melledor.StreamingServer.Common
                 node = FindNodeOrCreate("resolution");
                 if (node != null)
                 {
-                    node.InnerXml = Resolution;
+                    node.InnerText = Resolution;
                 }
                 return _xmlDoc.DocumentElement.InnerXml;
             }

@@ -30,7 +30,7 @@ namespace Melledor.StreamingServer.Common
                 XmlElement node = FindNode("address");
                 if (node != null)
                 {
-                    Address = node.InnerXml;
+                    Address = node.InnerText;
                 }
                 node = FindNode("transport");
                 if (node != null && int.TryParse(node.InnerXml, out tempInt))
@@ -53,7 +53,7 @@ namespace Melledor.StreamingServer.Common
                 XmlElement node = FindNodeOrCreate("address");
                 if (node != null)
                 {
-                    node.InnerXml = Address;
+                    node.InnerText = Address;
                 }
                 node = FindNodeOrCreate("transport");
                 if (node != null)
