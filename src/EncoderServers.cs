@@ -47,10 +47,10 @@ namespace Melledor.StreamingServer.Common
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml("<tempRoot/>");
-                foreach (EncoderServer i in ServerList)
+                foreach (EncoderServer server in ServerList)
                 {
                     XmlElement node = xmlDoc.CreateElement("server");
-                    node.InnerXml = i.ExportAsXmlString();
+                    node.InnerXml = server.ExportAsXmlString();
                     xmlDoc.DocumentElement.AppendChild(node);
                 }
                 return xmlDoc.DocumentElement.InnerXml;

@@ -148,7 +148,7 @@ namespace Melledor.StreamingServer.Common
         {
             try
             {
-                int s;
+                int tempInt;
                 _xmlDoc = new XmlDocument();
                 _xmlDoc.LoadXml("<tempRoot/>");
                 _xmlDoc.DocumentElement.InnerXml = xml;
@@ -239,22 +239,22 @@ namespace Melledor.StreamingServer.Common
                     Overlay = bool.Parse(_overlay.InnerXml);
                 if (_sendlocation != null)
                     Sendlocation = bool.Parse(_sendlocation.InnerXml);
-                if (_layout != null && int.TryParse(_layout.InnerXml, out s))
-                    Layout = s;
-                if (_preeventBufferDuration != null && int.TryParse(_preeventBufferDuration.InnerXml, out s))
-                    PreeventBufferDuration = s;
-                if (_profileAutoChangeTime != null && int.TryParse(_profileAutoChangeTime.InnerXml, out s))
-                    ProfileAutoChangeTime = s;
-                if (_profileDecreaseTime != null && int.TryParse(_profileDecreaseTime.InnerXml, out s))
-                    ProfileDecreaseTime = s;
+                if (_layout != null && int.TryParse(_layout.InnerXml, out tempInt))
+                    Layout = tempInt;
+                if (_preeventBufferDuration != null && int.TryParse(_preeventBufferDuration.InnerXml, out tempInt))
+                    PreeventBufferDuration = tempInt;
+                if (_profileAutoChangeTime != null && int.TryParse(_profileAutoChangeTime.InnerXml, out tempInt))
+                    ProfileAutoChangeTime = tempInt;
+                if (_profileDecreaseTime != null && int.TryParse(_profileDecreaseTime.InnerXml, out tempInt))
+                    ProfileDecreaseTime = tempInt;
                 if (_profiles != null)
                     Profiles = new Profiles(_profiles.InnerXml);
                 if (_themecolour != null)
                     Themecolour = new RGBA(_themecolour.InnerXml);
-                if (_videosource != null && int.TryParse(_videosource.InnerXml, out s))
-                    Videosource = s;
-                if (_recordingSelection != null && int.TryParse(_recordingSelection.InnerXml, out s))
-                    RecordingSelection = s;
+                if (_videosource != null && int.TryParse(_videosource.InnerXml, out tempInt))
+                    Videosource = tempInt;
+                if (_recordingSelection != null && int.TryParse(_recordingSelection.InnerXml, out tempInt))
+                    RecordingSelection = tempInt;
                 if (_defaultfocus != null)
                     Defaultfocus = bool.Parse(_defaultfocus.InnerXml);
                 if (_defaultmacro != null)
@@ -263,8 +263,8 @@ namespace Melledor.StreamingServer.Common
                     Defaultautofocus = bool.Parse(_defaultautofocus.InnerXml);
                 if (_defaulttorch != null)
                     Defaulttorch = bool.Parse(_defaulttorch.InnerXml);
-                if (_defaultServer != null && int.TryParse(_defaultServer.InnerXml, out s))
-                    DefaultServer = s;
+                if (_defaultServer != null && int.TryParse(_defaultServer.InnerXml, out tempInt))
+                    DefaultServer = tempInt;
                 if (_servers != null)
                     Servers.LoadFromXmlString(_servers.InnerXml);
                 if (_rtspsources != null)

@@ -106,10 +106,10 @@ namespace Melledor.StreamingServer.Common
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml("<tempRoot/>");
-                foreach (Profile i in ProfileList)
+                foreach (Profile profile in ProfileList)
                 {
                     XmlElement node = xmlDoc.CreateElement("profile");
-                    node.InnerXml = i.ExportAsXmlString();
+                    node.InnerXml = profile.ExportAsXmlString();
                     xmlDoc.DocumentElement.AppendChild(node);
                 }
                 return xmlDoc.DocumentElement.InnerXml;

@@ -47,10 +47,10 @@ namespace Melledor.StreamingServer.Common
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml("<tempRoot/>");
-                foreach (RTSPSource i in Sources)
+                foreach (RTSPSource source in Sources)
                 {
                     XmlElement node = xmlDoc.CreateElement("source");
-                    node.InnerXml = i.ExportAsXmlString();
+                    node.InnerXml = source.ExportAsXmlString();
                     xmlDoc.DocumentElement.AppendChild(node);
                 }
                 return xmlDoc.DocumentElement.InnerXml;
