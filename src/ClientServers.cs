@@ -25,7 +25,7 @@ namespace Melledor.StreamingServer.Common
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml("<tempRoot/>");
                 xmlDoc.DocumentElement.InnerXml = input;
-                ServerList = new List<ClientServer>();;
+                ServerList = new List<ClientServer>();
                 foreach (XmlNode n in xmlDoc.DocumentElement.ChildNodes)
                 {
                     XmlElement e = n as XmlElement;

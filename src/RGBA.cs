@@ -9,10 +9,10 @@ namespace Melledor.StreamingServer.Common
 
         public RGBA()
         {
-            R = 0xe4;
+            R = 228;
             G = 6;
-            B = 0x21;
-            A = 0xFF;
+            B = 33;
+            A = 255;
         }
 
         public RGBA(string input)
